@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds no members; all behaviour comes from AOEOnKillModule.
+/// </summary>
+public class AOEStunOnKill : AOEOnKillModule
+{
+}

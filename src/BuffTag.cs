@@ -1,0 +1,6 @@
+public enum BuffTag
+{
+    None,
+    Control,
+    Immortality
+}

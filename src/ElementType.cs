@@ -1,0 +1,8 @@
+public enum ElementType
+{
+    None,
+    Air,
+    Fire,
+    Water,
+    Earth
+}

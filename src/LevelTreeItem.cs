@@ -1,0 +1,10 @@
+using System;
+
+/// <summary>
+/// One level of an UpgradeTree.
+/// </summary>
+[Serializable]
+public class LevelTreeItem
+{
+    public int Cost;
+}

@@ -1,0 +1,5 @@
+public enum ObjectType
+{
+    TOWER,
+    UNIT
+}

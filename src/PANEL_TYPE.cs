@@ -1,0 +1,5 @@
+public enum PANEL_TYPE
+{
+    MISSION,
+    LAST_ACTIV_WINDOW
+}

@@ -1,0 +1,9 @@
+namespace MergeCitySupport
+{
+    public enum SkillType
+    {
+        DubleDame,
+        Energy,
+        Stun
+    }
+}
