@@ -21,7 +21,7 @@ public class UnitTarget : MonoBehaviour, ITarget
     public void TakeDamage(float damage, DamageType type, ElementType attacker, TowerBase killer = null)
     {
         // A dead unit takes no more damage, and none while it holds an immortality buff.
-        if (HP <= 0)
+        if (HP <= 0 || Buff.Holds(this, BuffTag.Immortality))
         {
             return;
         }
