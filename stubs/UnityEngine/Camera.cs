@@ -15,8 +15,6 @@ namespace UnityEngine
         public int pixelWidth { get; set; } = 1920;
         public int pixelHeight { get; set; } = 1080;
 
-        public float aspect => (float)pixelWidth / pixelHeight;
-
         /// <summary>World units per screen pixel at that depth below the camera.</summary>
         private float UnitsPerPixel(float depth)
         {
