@@ -89,8 +89,8 @@ public class Charge : BaseBonusModule
 
             if (mode.GetType() == typeof(Charge))
             {
-                maxDamageDesc += ":" + (modules[i] as Charge).MaxDamage * SelfStackPercent + "|" + modules[i].GetType();
-                actualMaxDamage += (modules[i] as Charge).MaxDamage * SelfStackPercent;
+                maxDamageDesc += ":" + (mode as Charge).MaxDamage * SelfStackPercent + "|" + modules[i].GetType();
+                actualMaxDamage += (mode as Charge).MaxDamage * SelfStackPercent;
                 modRelationships.Add(new MTrine<Type, Type,bool>(this.GetType(), typeof(Charge),false));
             }
 

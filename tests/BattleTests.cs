@@ -74,14 +74,14 @@ public class BattleTests
     public void ChargeGrowsEveryAttackDelayAndIsSpentByTheShot()
     {
         Scene();
-        var tower = Tower(10, 1, Mod<Charge>(m => { m.MaxDamage = 0.5f; m.MaxStacks = 5; }));
+        var tower = Tower(10, 1, Mod<Charge>(m => { m.MaxDamage = 0.5f; m.MaxStacks = 5; m.SelfStackPercent = 0.5f; }), Mod<Mirror>(m => { }));
         EngineHost.Run(2.5f);
-        // A stack of 10 * 0.5 / 5 at 0.02 s, 1.04 s, 2.06 s.
-        Assert.Equal(13, tower.MyAttackers[0].Damage, 3);
+        // The Mirror adds 0.5 * 0.5 to MaxDamage: a stack of 10 * 0.75 / 5 at 0.02 s, 1.04 s, 2.06 s.
+        Assert.Equal(14.5f, tower.MyAttackers[0].Damage, 3);
         Assert.Equal(60, fx.Charges[tower], 3);
         var unit = Unit(3, 100);
         EngineHost.Step();
-        Assert.Equal(87, unit.HP, 3);
+        Assert.Equal(85.5f, unit.HP, 3);
         Assert.Equal(10, tower.MyAttackers[0].Damage, 3);
         Assert.Equal(0, fx.Charges[tower]);
     }
