@@ -21,9 +21,10 @@ public class Buff : MonoBehaviour
 
     /// <summary>
     /// Returns null, adding nothing, when the target holds maxStacks live buffs of this type
-    /// (maxStacks 0 or less: no limit) or a live blocking one. The last flag has no effect here.
+    /// (maxStacks 0 or less: no limit) or a live blocking one. The permanent flag (a module's own
+    /// infinite buff on its tower) has no effect here.
     /// </summary>
-    public static Buff AddBuff(ITarget target, TowerBase source, Type type, float duration, int maxStacks, BuffTag tag = BuffTag.None, bool blocking = false, bool eighth = false)
+    public static Buff AddBuff(ITarget target, TowerBase source, Type type, float duration, int maxStacks, BuffTag tag = BuffTag.None, bool blocking = false, bool permanent = false)
     {
         GameObject go = (target as Component).gameObject;
         int count = 0;

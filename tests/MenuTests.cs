@@ -109,8 +109,7 @@ public class MenuTests
 
         panel.Show();
         Transform grid = F<GameObject>(panel, "grid").transform;
-        Assert.Equal(2, grid.childCount);
-        Assert.Equal("tank", grid.GetChild(0).GetComponent<EncyclopediaListItem>().key);
+        Assert.Equal(new[] { "tank", "drone" }, Resources.FindObjectsOfTypeAll<EncyclopediaListItem>().Where(i => i.transform.parent == grid).Select(i => i.key));
         UISprite sprite = F<UISprite>(panel, "mainSprite");
         Assert.True(sprite.gameObject.activeSelf && sprite.atlas == atlas);
         Assert.Equal("tank_icon", sprite.spriteName);
@@ -140,7 +139,8 @@ public class MenuTests
         var panel = Encyclopedia(new encyclopediaData { level = 1, encyclopediaKey = "tank", sprite_name = "tank_icon" });
         // A level 1 entry needs two missions done: nothing listed, the panel closes itself.
         panel.Show();
-        Assert.Equal(0, F<GameObject>(panel, "grid").transform.childCount);
+        Transform grid = F<GameObject>(panel, "grid").transform;
+        Assert.DoesNotContain(Resources.FindObjectsOfTypeAll<EncyclopediaListItem>(), i => i.transform.parent == grid);
         Assert.False(panel.haveNewEncyclopediaData());
         Assert.False(panel.gameObject.activeSelf);
 
@@ -279,7 +279,7 @@ public class MenuTests
         Progress(4, 40);
         UnityPurchasing.StorePrices["metamaterials_1"] = "$0.99";
         UnityPurchasing.StorePrices["matrices_6"] = "$49.99";
-        var iap = new GameObject("iap").AddComponent<IAP>();
+        new GameObject("iap").AddComponent<IAP>();
         ShopLotView[] lots = Enumerable.Range(0, 6).Select(i => Lot()).ToArray();
         var shop = Make<RealShopView>(false, "matrixLabel", "metamaterialsLabel", "selection", "metamaterialButton", "matrixButton", "buttons");
         EngineHost.SetField(shop, "views", lots);
@@ -293,8 +293,9 @@ public class MenuTests
         Assert.Equal("$0.99", F<UILabel>(lots[0], "price").text);
         Assert.False(F<UISprite>(lots[0], "goodSprite2").gameObject.activeSelf);
 
-        iap.TestA = true;
-        Messenger<Product[]>.Broadcast("products_updated", F<Product[]>(shop, "myProductsArray"));
+        // A second IAP in group A asks the store again when it starts.
+        new GameObject("iap").AddComponent<IAP>().TestA = true;
+        EngineHost.Step();
         Assert.True(F<GameObject>(shop, "buttons").activeSelf);
         shop.ShowMatrices();
         Assert.Equal("shop_vip_small", F<UISprite>(lots[0], "goodSprite1").spriteName);

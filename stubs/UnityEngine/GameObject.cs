@@ -109,26 +109,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        /// <summary>Calls the method (private too) on every component that has it; not on an inactive object.</summary>
-        public void SendMessage(string methodName) => SendMessage(methodName, null);
-
-        public void SendMessage(string methodName, object value)
-        {
-            if (!activeInHierarchy)
-            {
-                return;
-            }
-            bool received = false;
-            foreach (Component c in components.ToArray())
-            {
-                received |= value == null ? EngineHost.Call(c, methodName) : EngineHost.Call(c, methodName, value);
-            }
-            if (!received)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
         internal override void DestroyNow()
         {
             if (destroyed)
@@ -286,14 +266,6 @@ namespace UnityEngine
                 {
                     co.done = true;
                 }
-            }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.owner == this)
-            {
-                routine.done = true;
             }
         }
 

@@ -44,8 +44,6 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
-
-        public Transform transform => collider == null ? null : collider.transform;
     }
 
     public abstract class Collider : Component

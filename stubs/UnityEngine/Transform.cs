@@ -61,9 +61,5 @@ namespace UnityEngine
                 newParent.children.Add(this);
             }
         }
-
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
     }
 }
