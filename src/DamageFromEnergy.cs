@@ -178,11 +178,13 @@ public class DamageFromEnergy : BaseBonusModule
                 tB.OnUpdateTower += up;
                 tB.OnAttackTower += atack;
 
-                // Unsubscribes both handlers; the damage bonus is not subtracted here.
+                // Unsubscribes both handlers and takes back a bonus still applied.
                 del.OnEnd += delegate
                 {
                     tB.OnUpdateTower -= up;
                     tB.OnAttackTower -= atack;
+                    if (isTake)
+                        tB.MyAttackers[0].Damage -= damageBonus;
                     isTake = false;
                 };
             }

@@ -103,18 +103,20 @@ public class DamageHeatUp : BaseBonusModule
             otherDesc + "\n" +
             GetCostString(modules);
 
+        int maxStacks = actualMaxStacks;
+        float damagePercentBonusPerBuff = actualDamagePercentBonusPerBuff;
         return delegate (TowerBase tB)
         {
             tB.OnAttackTower += delegate (TowerBase tB2, ITarget t2)
             {
                 // A null buff means the stack limit or buff rules refused a new stack, and no
                 // damage is added.
-                Buff del = Buff.AddBuff(tB2, tB2, GetType(), Duration, actualMaxStacks, BuffTag.None, false, false);
+                Buff del = Buff.AddBuff(tB2, tB2, GetType(), Duration, maxStacks, BuffTag.None, false, false);
                 if (del != null)
                 {
                     // Each stack is a percentage of BaseDamage, so stacks add linearly rather than
                     // compounding on the boosted damage.
-                    var damageBonus = tB2.BaseDamage * actualDamagePercentBonusPerBuff;
+                    var damageBonus = tB2.BaseDamage * damagePercentBonusPerBuff;
                     tB2.MyAttackers[0].Damage += damageBonus;
 
                     Action<TowerBase> upDamage = delegate

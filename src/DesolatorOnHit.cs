@@ -135,6 +135,7 @@ public class DesolatorOnHit : OnHitBuffModule
         #endregion
 
         desc[0] += damagePercentageDesc + "\n" + durationS + "\n" + levelUpDesc + "\n" + otherDesc + "\n" + GetCostString(modules);
+        float armour = 100f * actualDPSPercentage;
         return (tB, t, modifier) =>
         {
 
@@ -144,14 +145,13 @@ public class DesolatorOnHit : OnHitBuffModule
             Buff buff = Buff.AddBuff(t, tB, GetType(), Duration * modifier, 0);
             if (buff != null)
             {
-                // A percentage of 0.15 lowers armour by 15. OnEnd adds the same value back, so
-                // actualDPSPercentage must not change while the buff is active.
-                t.Armor -= (100f * actualDPSPercentage);
+                // A percentage of 0.15 lowers armour by 15. OnEnd adds the same value back.
+                t.Armor -= armour;
                 EffectsVisualManager.Link.AddDesol(t);
                 buff.OnEnd += () =>
                 {
                     EffectsVisualManager.Link.RemoveDesol(t);
-                    t.Armor += (100f * actualDPSPercentage);
+                    t.Armor += armour;
                 };
             }
             #endregion

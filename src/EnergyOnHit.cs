@@ -89,12 +89,13 @@ public class EnergyOnHit : OnHitModule
             levelUpDesc + NL +
             otherDesc + NL +
             GetCostString(modules);
+        float energyIncrease = actualEnergyIncrease;
         return (TowerBase tB, ITarget t, float dmg, float modifier) =>
         {
             // Assumes the target is a UnitTarget with a UnitBase component; any other target
             // throws.
             float ec = (t as UnitTarget).gameObject.GetComponent<UnitBase>().EnergyCollect;
-            ec *= actualEnergyIncrease / t.MaxHP;
+            ec *= energyIncrease / t.MaxHP;
             // Damage is capped at the HP left and floored at zero, so overkill earns nothing.
             // Example: 50 damage on 30 HP counts as 30.
             dmg = (t.HP >= dmg) ? dmg : t.HP;

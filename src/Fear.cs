@@ -87,9 +87,10 @@ public class Fear : OnHitBuffModule
         #endregion
 
         desc[0] += durationDesc + "\n" + levelUpDesc + "\n" + otherDesc + "\n" + GetCostString(modules);
+        float duration = actualDuration;
         return (tB, t, modifier) =>
         {
-            Buff mBuff = Buff.AddBuff(t, tB, GetType(), actualDuration * modifier, 0, BuffTag.Control);
+            Buff mBuff = Buff.AddBuff(t, tB, GetType(), duration * modifier, 0, BuffTag.Control);
             if (mBuff != null)
             {
                 // A target heading to the exit is sent to the core; any other target is sent back
@@ -112,7 +113,7 @@ public class Fear : OnHitBuffModule
                     // After fear ends, a Control buff of the same type is added for twice the fear
                     // duration, using the extra true flag. Example: 3 s of fear is followed by 6
                     // s.
-                    Buff.AddBuff(t, tB, GetType(), 2 * actualDuration * modifier, 0, BuffTag.Control, true);
+                    Buff.AddBuff(t, tB, GetType(), 2 * duration * modifier, 0, BuffTag.Control, true);
                 };
             }
         };

@@ -102,7 +102,7 @@ public class PercentDamage : OnHitModule
                 // which can be the Mirror.
                 basePercentDesc.Append(":" + DamageUpBonus[mode.level - 1] + "|" + modules[i].GetType());
                 actualPercent += DamageUpBonus[mode.level - 1];
-                modRelationships.Add(new MTrine<Type, Type, bool>(mode.GetType(), typeof(DamageUp), true));
+                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(DamageUp), true));
             }
             #endregion
 
@@ -147,6 +147,9 @@ public class PercentDamage : OnHitModule
         #endregion
 
         desc[0] += basePercentDesc + "\n" + levelUpDesc + "\n" + otherDesc + "\n" + GetCostString(modules);
+        float percent = actualPercent;
+        bool fromMaxHp = FromMaxHp;
+        Action<TowerBase, ITarget, float, float> enAction = EnAction;
         result = ((TowerBase tB, ITarget t, float dmg, float modifier) =>
         {
             #region Active Check
@@ -157,22 +160,22 @@ public class PercentDamage : OnHitModule
             if (buff != null)
             {
                 float actualDmg = 0;
-                if (FromMaxHp)
+                if (fromMaxHp)
                 {
-                    // Example: MaxHP 1000, actualPercent 0.02, modifier 1 gives 20 damage. Based
-                    // on current HP instead, the amount shrinks as the target is worn down.
-                    actualDmg = t.MaxHP * actualPercent * modifier;
+                    // Example: MaxHP 1000, percent 0.002, damage 10, modifier 1 gives 20 damage.
+                    // Based on current HP instead, the amount shrinks as the target is worn down.
+                    actualDmg = t.MaxHP * percent * dmg * modifier;
                 }
                 else
                 {
-                    actualDmg = t.HP * actualPercent * modifier;
+                    actualDmg = t.HP * percent * dmg * modifier;
                 }
 
                 (t as UnitTarget).TakeDamage(actualDmg, DamageType.NORMAL, tB.MyElement);
 
                 // EnergyOnHit receives the damage actually dealt, scaled by EnergyOnHitModifier
                 // rather than the hit modifier.
-                EnAction?.Invoke(tB, t, actualDmg, EnergyOnHitModifier);
+                enAction?.Invoke(tB, t, actualDmg, EnergyOnHitModifier);
             }
 
             #endregion

@@ -357,12 +357,13 @@ public class ChainAttack : AddAttacksModule
             + levelUpDesc + "\n"
             + otherDesc + "\n"
             + GetCostString(modules);
-        // The lambda reads the actualDamagePassed and actualDistanceMax fields when it runs, so a
-        // later CalculateEffects on this same asset changes closures that were returned earlier.
+        // Copied, so a later CalculateEffects on this same asset leaves closures returned earlier
+        // as they were.
+        float damagePassed = actualDamagePassed, distanceMax = actualDistanceMax;
         return (TowerBase tB, ITarget target, float damage, float delay, float modifier)
             =>
             {
-                DoChainAttack(tB, target, damage, delay, modifier, onHit, onHitBuff, onKill, aOEOnKill, actualDamagePassed, actualDistanceMax, TargetsCount);
+                DoChainAttack(tB, target, damage, delay, modifier, onHit, onHitBuff, onKill, aOEOnKill, damagePassed, distanceMax, TargetsCount);
             };
     }
 
@@ -420,7 +421,7 @@ public class ChainAttack : AddAttacksModule
                     onHit(tB, BestTarget, damage, modifier * OnHitModifier);
                 }
                 (BestTarget as UnitTarget).TakeDamage(damage, DamageType.NORMAL, tB.MyElement,null);
-                if (BestTarget.HP < 0)
+                if (BestTarget.HP <= 0)
                 {
                     if (onKill != null)
                     {

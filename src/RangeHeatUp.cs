@@ -113,16 +113,18 @@ public class RangeHeatUp : BaseBonusModule
 
 
 
+        int maxStacks = actualMaxStacks;
+        float rangePercentBonusPerBuff = actualRangePercentBonusPerBuff;
         return delegate (TowerBase tB)
         {
             tB.OnAttackTower += delegate (TowerBase tB2, ITarget t2)
             {
-                Buff del = Buff.AddBuff(tB2, tB2, GetType(), Duration, actualMaxStacks, BuffTag.None, false, false);
+                Buff del = Buff.AddBuff(tB2, tB2, GetType(), Duration, maxStacks, BuffTag.None, false, false);
                 if (del != null)
                 {
                     // Based on the current, already boosted MaxRange, so each new stack is larger
                     // than the last: 10 range at 0.1 gives 1, then 1.1.
-                    var RangeBonus = tB2.MyAttackers[0].MaxRange * actualRangePercentBonusPerBuff;
+                    var RangeBonus = tB2.MyAttackers[0].MaxRange * rangePercentBonusPerBuff;
                     ((tB2.MyAttackers[0]) as ModuleAttacker).MaxRange += RangeBonus;
 
                     Action<TowerBase> upRange = delegate

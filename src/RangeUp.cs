@@ -54,7 +54,7 @@ public class RangeUp : StaticBonusModule
       {
           rangeIncreaseDesc += ":" + AOEUpBonus[mode.level - 1] + "|" + modules[i].GetType();
           actualRangeIncrease += AOEUpBonus[mode.level - 1];
-          modRelationships.Add(new MTrine<Type, Type, bool>(mode.GetType(), typeof(AOEUp), true));
+          modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(AOEUp), true));
       }
       if (mode.GetType() == typeof(RangeUp))
       {
@@ -67,7 +67,7 @@ public class RangeUp : StaticBonusModule
         // module's level.
         rangeIncreaseDesc += ":" + (mode as RangeHeatUp).RangeUpBonus[mode.level - 1] + "|" + modules[i].GetType();
         actualRangeIncrease += (mode as RangeHeatUp).RangeUpBonus[mode.level - 1];
-        modRelationships.Add(new MTrine<Type, Type, bool>(mode.GetType(), typeof(RangeHeatUp), true));
+        modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(RangeHeatUp), true));
       }
       LevelUp.MakeDescStringForMe(mode, ref levelsToLevelUp, ref levelUpDesc);
     }

@@ -122,8 +122,10 @@ public class SelfDestruct : BaseBonusModule
                 levelUpDesc + "\n" +
                 otherDesc + "\n" +
                 GetCostString(modules);
-            // Values such as actualDisableDurationK are read when an attack happens, so a later
-            // CalculateEffects call on this asset changes towers set up earlier.
+            // Copied, so a later CalculateEffects call on this asset leaves towers set up earlier
+            // as they were.
+            float disableDurationK = actualDisableDurationK, energyOnKillBonus = ActualEnergyOnKillBonus;
+            int livesUpOnKillCount = LivesUpOnKillCount;
             return (TowerBase tB) =>
             {
                 tB.OnAttackTower += (myTB, myT) =>
@@ -132,17 +134,17 @@ public class SelfDestruct : BaseBonusModule
                     // so they are only granted when the tower is disabled.
                     if (UnityEngine.Random.value <= DisableChance)
                     {
-                        if (ActualEnergyOnKillBonus > 0)
+                        if (energyOnKillBonus > 0)
                         {
-                            myTB.Energy += myTB.GetSpendEnergy * ActualEnergyOnKillBonus;
+                            myTB.Energy += myTB.GetSpendEnergy * energyOnKillBonus;
                         }
-                        for (int i = 0; i < LivesUpOnKillCount; i++)
+                        for (int i = 0; i < livesUpOnKillCount; i++)
                         {
                             Messenger.Broadcast("add_extra_soul", MessengerMode.DONT_REQUIRE_LISTENER);
                         }
                         // Duration scales with the first attacker's AttackDelay, so MyAttackers
                         // must hold at least one entry.
-                        Buff mBuff = Buff.AddBuff(tB,tB, GetType(), actualDisableDurationK * myTB.MyAttackers[0].AttackDelay, 1, BuffTag.Control, true, false);
+                        Buff mBuff = Buff.AddBuff(tB,tB, GetType(), disableDurationK * myTB.MyAttackers[0].AttackDelay, 1, BuffTag.Control, true, false);
                         if (mBuff != null)
                         {
                             EffectsVisualManager.Link.ShowShortDisable(tB.GlobalPosition + tB.transform.up * 100, tB.GlobalPosition);
@@ -151,9 +153,11 @@ public class SelfDestruct : BaseBonusModule
                             // back on while the buff lasts.
                             mBuff.OnFixedTimeUpdate += () => { tB.MyAI.SetTurnedOn(false); };
                             // A level-up destroys the buff, which ends the disable early.
-                            tB.OnLevelUpEvent += _ => { GameObject.Destroy(mBuff); };
+                            System.Action<TowerBase> onLevelUp = _ => { GameObject.Destroy(mBuff); };
+                            tB.OnLevelUpEvent += onLevelUp;
                             mBuff.OnEnd += () =>
                             {
+                                tB.OnLevelUpEvent -= onLevelUp;
                                 FSMAI fsm = tB.MyAI as FSMAI;
                                 tB.MyAI.SetTurnedOn(true);
                             };

@@ -116,17 +116,18 @@ public class SlowOnHit : OnHitBuffModule
         #endregion
 
         desc[0] += durationDesc + "\n" + slowPercentageDesc + "\n" + levelUpDesc + "\n" + otherDesc + "\n" + GetCostString(modules);
+        float slow = actualSlow, duration = actualDuration;
         return (tB, t, modifier) =>
         {
-            Buff mBuff = Buff.AddBuff(t, tB, GetType(), actualDuration * modifier, 1);
+            Buff mBuff = Buff.AddBuff(t, tB, GetType(), duration * modifier, 1);
             if (mBuff != null)
             {
-                // Speed is scaled by 1 - actualSlow. Example: 0.3 leaves 70% speed. The division
-                // in OnEnd undoes it, which requires actualSlow to stay below 1.
-                mBuff.MyMovement.MoveSpeed *= (1 - actualSlow);
+                // Speed is scaled by 1 - slow. Example: 0.3 leaves 70% speed. The division in
+                // OnEnd undoes it, which requires slow to stay below 1.
+                mBuff.MyMovement.MoveSpeed *= (1 - slow);
                 mBuff.OnEnd += () =>
                 {
-                    mBuff.MyMovement.MoveSpeed /= (1 - actualSlow);
+                    mBuff.MyMovement.MoveSpeed /= (1 - slow);
                 };
             }
         };

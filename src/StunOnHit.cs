@@ -110,9 +110,10 @@ public class StunOnHit : OnHitBuffModule
         #endregion
 
         desc[0] += durationDesc + "\n" + levelUpDesc + "\n" + otherDesc + "\n" + GetCostString(modules);
+        float duration = actualDuration;
         return (tB, t, modifier) =>
         {
-            Buff mBuff = Buff.AddBuff(t, tB, GetType(), actualDuration * modifier, 0, BuffTag.Control);
+            Buff mBuff = Buff.AddBuff(t, tB, GetType(), duration * modifier, 0, BuffTag.Control);
             if (mBuff != null)
             {
                 // Speed drops to 0.0001 of its value while stunned. Example: 5 becomes 0.0005.
@@ -124,7 +125,7 @@ public class StunOnHit : OnHitBuffModule
                     mBuff.MyMovement.MoveSpeed /= SlowPercentage;
                     // After the stun ends, a Control buff of the same type and the same length is
                     // added, using the extra true flag.
-                    Buff.AddBuff(t, tB, GetType(), actualDuration * modifier, 0, BuffTag.Control, true);
+                    Buff.AddBuff(t, tB, GetType(), duration * modifier, 0, BuffTag.Control, true);
                 };
             }
         };

@@ -104,15 +104,21 @@ public class BattleTests
         EnergyGenerator.Link.Energy += 5;
         EngineHost.Step();
         Assert.Equal(15, tower.MyAttackers[0].Damage, 3);
+        // The buff's end takes back the bonus it holds.
+        UnityEngine.Object.Destroy(tower.GetComponent<Buff>());
+        EngineHost.Step();
+        Assert.Equal(10, tower.MyAttackers[0].Damage, 3);
     }
 
     [Fact]
     public void HeatUpsStackPerAttackUpToMaxStacksAndFadeAfterDuration()
     {
         Scene();
-        var tower = Tower(10, 4,
-            Mod<DamageHeatUp>(m => { m.Duration = 1; m.MaxStacks = 2; m.DamagePercentBonusPerBuff = 0.1f; }),
-            Mod<RangeHeatUp>(m => { m.Duration = 1; m.MaxStacks = 2; m.RangePercentBonusPerBuff = 0.1f; }));
+        var damageHeat = Mod<DamageHeatUp>(m => { m.Duration = 1; m.MaxStacks = 2; m.DamagePercentBonusPerBuff = 0.1f; m.SelfStackPercent = 1; });
+        var rangeHeat = Mod<RangeHeatUp>(m => { m.Duration = 1; m.MaxStacks = 2; m.RangePercentBonusPerBuff = 0.1f; m.SelfStackPercent = 1; });
+        var tower = Tower(10, 4, damageHeat, rangeHeat);
+        // A tower sharing the assets, with more stacks, leaves this one's limit.
+        TowerAt(100, 10, 4, 0, damageHeat, damageHeat, rangeHeat, rangeHeat);
         var unit = Unit(3, 1000);
         EngineHost.Run(0.6f);
         // Three attacks (10, 11, 12), two stacks: damage +1 +1; range +1 then +1.1 (from the raised range).
@@ -140,12 +146,15 @@ public class BattleTests
     public void SelfDestructDisablesTheTowerUntilTheTimeOrALevelUp()
     {
         Scene();
-        var tower = Tower(10, 1, Mod<SelfDestruct>(m => { m.DisableChance = 1; m.DisableDurationK = 2; }));
+        var self = Mod<SelfDestruct>(m => { m.DisableChance = 1; m.DisableDurationK = 2; });
+        var tower = Tower(10, 1, self);
         var unit = Unit(3, 1000);
         EngineHost.Run(1.5f);
         Assert.Equal(990, unit.HP, 3);
         Assert.Single(fx.ShortDisables);
         tower.LevelUp();
+        // A tower sharing the asset with a longer disable leaves this one's as it was.
+        TowerAt(100, 10, 1, 0, self, Mod<SelfDestruct>(m => m.TowerDamageBonus = 0.5f));
         EngineHost.Run(0.1f);
         Assert.Equal(980, unit.HP, 3);
         // Disabled again for 2 * AttackDelay: one more shot in 2.5 s.
@@ -157,7 +166,10 @@ public class BattleTests
     public void EnergyOnHitPaysForDamageUpToTheHpLeft()
     {
         Scene();
-        Tower(30, 1, Mod<EnergyOnHit>(m => m.EnergyIncrease = 1));
+        var energyOnHit = Mod<EnergyOnHit>(m => { m.EnergyIncrease = 1; m.SelfStackPercent = 1; });
+        Tower(30, 1, energyOnHit);
+        // A tower sharing the asset, with a second copy, leaves this one's rate.
+        TowerAt(100, 30, 1, 0, energyOnHit, energyOnHit);
         Unit(3, 40, energy: 50);
         EngineHost.Run(1.1f);
         // 50 / 40 energy per damage: 30, then the 10 HP left.
@@ -168,14 +180,16 @@ public class BattleTests
     public void PercentDamageHitsOncePerTargetAndFromMaxHpWithASecondCopy()
     {
         Scene();
-        Tower(10, 1, Mod<PercentDamage>(m => m.BasePercent = 0.1f));
-        TowerAt(100, 10, 1, 0, Mod<PercentDamage>(m => m.BasePercent = 0.1f), Mod<PercentDamage>(m => m.BasePercent = 0.1f));
+        var percent = Mod<PercentDamage>(m => m.BasePercent = 0.01f);
+        Tower(10, 1, percent);
+        // The second copy on a tower sharing the asset leaves the first on the HP left.
+        TowerAt(100, 10, 1, 0, percent, Mod<PercentDamage>(m => m.BasePercent = 0.01f));
         var a = Unit(3, 200);
         var b = Unit(103, 200);
-        b.HP = 100;
+        a.HP = b.HP = 100;
         EngineHost.Run(1.1f);
-        // a: 10% of 200 HP left, then 10 + 10; b: 10% of max HP, then 10 + 10.
-        Assert.Equal(160, a.HP, 3);
+        // 1% per point of the hit's 10 damage. a: 10% of 100 HP left, then 10 + 10; b: 10% of max HP, then 10 + 10.
+        Assert.Equal(70, a.HP, 3);
         Assert.Equal(60, b.HP, 3);
     }
 
@@ -183,9 +197,12 @@ public class BattleTests
     public void DesolatorLowersArmourForItsDuration()
     {
         Scene();
-        Tower(10, 1, Mod<DesolatorOnHit>(m => { m.DamagePercentage = 0.2f; m.Duration = 1; }));
+        var desolator = Mod<DesolatorOnHit>(m => { m.DamagePercentage = 0.2f; m.Duration = 1; m.SelfStackPercent = 0.5f; });
+        Tower(10, 1, desolator);
         var unit = Unit(3, 100);
         EngineHost.Step();
+        // A tower sharing the asset, with a second copy, leaves the armour given back as it was.
+        TowerAt(100, 10, 1, 0, desolator, desolator);
         unit.EnabledToAttack = false;
         Assert.Equal(88, unit.HP, 3);
         Assert.Equal(-20, unit.Armor, 3);
@@ -199,7 +216,10 @@ public class BattleTests
     public void FearTurnsTheUnitBackThenItsPathResumesWithImmunityAfter()
     {
         Scene();
-        Tower(1, 1, Mod<Fear>(m => m.Duration = 1));
+        var fear = Mod<Fear>(m => { m.Duration = 1; m.SelfStackPercent = 1; });
+        Tower(1, 1, fear);
+        // A tower sharing the asset, with a second copy, leaves this one's duration.
+        TowerAt(100, 1, 1, 0, fear, fear);
         var unit = Unit(5, 1000, speed: 1);
         Func<float> step = () => { float x = unit.transform.position.x; EngineHost.Step(); return unit.transform.position.x - x; };
         EngineHost.Step();
@@ -225,10 +245,13 @@ public class BattleTests
     public void SlowOnHitScalesSpeedForItsDuration()
     {
         Scene();
-        Tower(1, 1, Mod<SlowOnHit>(m => { m.SlowPercentage = 0.4f; m.Duration = 1; }));
+        var slow = Mod<SlowOnHit>(m => { m.SlowPercentage = 0.4f; m.Duration = 1; m.AOESlowOnKillBonus = new[] { 0.4f }; });
+        Tower(1, 1, slow);
         var move = Unit(3, 1000, speed: 5).GetComponent<UnitMovement>();
         EngineHost.Step();
         Assert.Equal(3, move.MoveSpeed, 3);
+        // A tower sharing the asset with a stronger slow leaves this one's to be undone.
+        TowerAt(100, 1, 1, 0, slow, Mod<AOESlowOnKill>(m => { }));
         move.GetComponent<UnitTarget>().EnabledToAttack = false;
         EngineHost.Run(1.1f);
         Assert.Equal(5, move.MoveSpeed, 3);
@@ -238,7 +261,10 @@ public class BattleTests
     public void StunOnHitStopsTheUnitThenGivesImmunity()
     {
         Scene();
-        Tower(1, 1.25f, Mod<StunOnHit>(m => m.Duration = 0.5f));
+        var stun = Mod<StunOnHit>(m => { m.Duration = 0.5f; m.SelfStackPercent = 1; });
+        Tower(1, 1.25f, stun);
+        // A tower sharing the asset, with a second copy, leaves this one's duration.
+        TowerAt(100, 1, 1.25f, 0, stun, stun);
         var move = Unit(3, 1000, speed: 5).GetComponent<UnitMovement>();
         EngineHost.Step();
         Assert.Equal(0.0005f, move.MoveSpeed, 5);
@@ -253,7 +279,10 @@ public class BattleTests
     public void ChainAttackJumpsThroughTheBoltCallbackWithShrinkingDamage()
     {
         Scene();
-        Tower(20, 1, Mod<ChainAttack>(m => { m.TargetsCount = 2; m.DamagePassed = 0.5f; m.DistanceMax = 6; }));
+        var chain = Mod<ChainAttack>(m => { m.TargetsCount = 2; m.DamagePassed = 0.5f; m.DistanceMax = 6; m.SelfStackPercent = 1; });
+        Tower(20, 1, chain);
+        // A tower sharing the asset, passing more on, leaves this one's half.
+        TowerAt(100, 20, 1, 0, chain, Mod<ChainAttack>(m => m.DamagePassed = 0.5f));
         // Tower range 10 reaches all; a is nearest; from a, b (3 away = half the jump) beats c2 (1 away).
         var a = Unit(3, 100);
         var b = Unit(6, 100);
