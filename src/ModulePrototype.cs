@@ -71,7 +71,7 @@ public abstract class ModulePrototype : ScriptableObject
         {
             // Only modules of this exact type count; a Mirror of this type is not included here,
             // although GetCostString does include it.
-            if (mode.GetType() == this.GetType())
+            if (mode != null && mode.GetType() == this.GetType())
             {
                 dmgBonus += mode.TowerDamageBonus;
                 rangeBonus += mode.TowerRangeBonus;
@@ -109,7 +109,7 @@ public abstract class ModulePrototype : ScriptableObject
                     mode = modules[mirrorVal];
                 }
             }
-            if (mode.GetType() == this.GetType())
+            if (mode != null && mode.GetType() == this.GetType())
             {
                 sumWithCost += mode.AddOnCost;
             }

@@ -93,6 +93,11 @@ public class SoulAI : MonoBehaviour
 	void DropSoul()
     {
         unitTransform = null;
+        // A drop already running is stopped, so only the newest one can destroy the soul.
+        if (ascendTweener != null)
+        {
+            ascendTweener.Kill();
+        }
         // Bulb rises for dropTime, then explodes, waits 0.4 s and destroys the soul through
         // DieSoul.
         ascendTweener = DOTween.Sequence();

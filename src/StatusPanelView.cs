@@ -153,9 +153,12 @@ public class StatusPanelView : MonoBehaviour
             }
         }
 
-        while (ExecuteOnMainThread.Count > 0)
+        lock (ExecuteOnMainThread)
         {
-            StartCoroutine(ExecuteOnMainThread.Dequeue());
+            while (ExecuteOnMainThread.Count > 0)
+            {
+                StartCoroutine(ExecuteOnMainThread.Dequeue());
+            }
         }
     }
 
@@ -246,17 +249,21 @@ public class StatusPanelView : MonoBehaviour
 
     public void OnAdRewarded(object sender, EventArgs args)
     {
-        ExecuteOnMainThread.Enqueue(enumer());
+        lock (ExecuteOnMainThread)
+        {
+            ExecuteOnMainThread.Enqueue(enumer());
+        }
     }
 
     /// <summary>
-    /// isloading is cleared only after a reward, so the next ad cannot show until OnAdLoaded fires
-    /// again.
+    /// isloading is cleared only after a reward and the next ad is requested, so it cannot show
+    /// until OnAdLoaded fires again.
     /// </summary>
     private IEnumerator enumer()
     {
         yield return new WaitForSeconds(0.5f);
         isloading = false;
+        LoadReward();
         // Adds the amount stored in temp when the button was shown.
         Messenger<int, ResourceOrigin>.Broadcast("add_gold_event", temp, ResourceOrigin.Advertised, MessengerMode.DONT_REQUIRE_LISTENER);
     }

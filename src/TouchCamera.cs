@@ -172,7 +172,7 @@ public class TouchCamera : MonoBehaviour
 					// In orthographic mode the screen pixel delta is scaled by pixelToWorld, and
 					// screen y moves world z; the camera moves opposite to the finger so the map
 					// follows it.
-					delta = Input.GetTouch(0).position - lastPosition;
+					delta = (Vector3)Input.GetTouch(0).position - lastPosition;
 					lastPosition = Input.GetTouch(0).position;
 					ConstrainCamera(camera1.transform.position - new Vector3(delta.x * pixelToWorld, 0f, delta.y * pixelToWorld));
 				}

@@ -65,6 +65,10 @@ public class LevelTests
         // No target: the soul is not taken and drops where it is.
         Assert.False(noTarget.HaveSoul);
         Assert.Equal("stay", animator.LastState);
+        // A second one drops it again; the taking below stops both drops.
+        var again = Unit(0, false);
+        EngineHost.Step();
+        Move(again, 10);
         Move(noTarget, 10);
         var unit = Unit(0);
         EngineHost.Step();

@@ -417,6 +417,8 @@ public class MenuTests
         Assert.Equal(new[] { "60 Advertised" }, gold);
         Assert.False(adButton.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("show_reward_video"));
+        // The next ad is asked for at once.
+        Assert.True(F<bool>(panel, "isloading"));
     }
 
     [Fact]

@@ -119,6 +119,9 @@ public class ModuleSystemTests
         var ts = new TowerStats { Damage = 10 };
         effect(ts);
         Assert.Equal(21f, ts.Damage, 3);
+        // Empty slots are passed over.
+        var withEmpty = new ModulePrototype[] { self, null };
+        Assert.Equal("TowerDamageBonus:0.1\nAddOnCost:0.1", self.GetBasicStatsString(withEmpty) + self.GetCostString(withEmpty));
     }
 
     [Fact]

@@ -74,12 +74,6 @@ namespace UnityEngine
         public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
-        /// <summary>
-        /// Vector2 - Vector3 (TouchCamera subtracts its Vector3 drag point from a touch position):
-        /// both implicit conversions apply, so this settles it as a Vector3 subtraction.
-        /// </summary>
-        public static Vector3 operator -(Vector2 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, -b.z); }
-
         public override bool Equals(object other)
         {
             if (!(other is Vector3))
