@@ -122,9 +122,9 @@ public class Charge : BaseBonusModule
         {
             // Infinite-duration buff; a null result means no buff was added, and then none of the
             // handlers below are attached.
-            Buff del = Buff.AddBuff(tB, tB, GetType(), Mathf.Infinity, 0, BuffTag.None, true, true);
+            Buff buff = Buff.AddBuff(tB, tB, GetType(), Mathf.Infinity, 0, BuffTag.None, true, true);
 
-            if (del != null)
+            if (buff != null)
             {
                 EffectsVisualManager.Link.AddCharge(tB);
                 // Each stack adds Damage * actualMaxDamage / MaxStacks, taken from the damage at
@@ -138,7 +138,7 @@ public class Charge : BaseBonusModule
                 var delay = tB.MyAttackers[0].AttackDelay;
                 var stopTime = 0f;
 
-                del.OnFixedTimeUpdate += delegate
+                buff.OnFixedTimeUpdate += delegate
                 {
                     if(count > 0 && stopTime < Time.time)
                     {
@@ -163,7 +163,7 @@ public class Charge : BaseBonusModule
                     EffectsVisualManager.Link.SetChargeValue(tB, 0);
                 };
 
-                del.OnEnd += delegate
+                buff.OnEnd += delegate
                 {
                     EffectsVisualManager.Link.RemoveCharge(tB);
                 };

@@ -117,9 +117,9 @@ public class DamageFromEnergy : BaseBonusModule
 
         return delegate(TowerBase tB)
         {
-            Buff del = Buff.AddBuff(tB, tB, GetType(), Mathf.Infinity, 0, BuffTag.None, true, true);
+            Buff buff = Buff.AddBuff(tB, tB, GetType(), Mathf.Infinity, 0, BuffTag.None, true, true);
 
-            if (del != null)
+            if (buff != null)
             {
                 // Cost per attack is Damage * actualDPSPercentage * costDamage, floored at 1:
                 // damage 20, percentage 0.25, cost 0.1 gives 0.5, raised to 1.
@@ -150,7 +150,7 @@ public class DamageFromEnergy : BaseBonusModule
                     }
                 };
 
-                Action<TowerBase, ITarget> atack = delegate
+                Action<TowerBase, ITarget> attack = delegate
                 {
                     if (EnergyGenerator.Link.CanBuy(costs) && isTake)
                     {
@@ -176,13 +176,13 @@ public class DamageFromEnergy : BaseBonusModule
                 }
 
                 tB.OnUpdateTower += up;
-                tB.OnAttackTower += atack;
+                tB.OnAttackTower += attack;
 
                 // Unsubscribes both handlers and takes back a bonus still applied.
-                del.OnEnd += delegate
+                buff.OnEnd += delegate
                 {
                     tB.OnUpdateTower -= up;
-                    tB.OnAttackTower -= atack;
+                    tB.OnAttackTower -= attack;
                     if (isTake)
                         tB.MyAttackers[0].Damage -= damageBonus;
                     isTake = false;

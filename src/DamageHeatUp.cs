@@ -111,8 +111,8 @@ public class DamageHeatUp : BaseBonusModule
             {
                 // A null buff means the stack limit or buff rules refused a new stack, and no
                 // damage is added.
-                Buff del = Buff.AddBuff(tB2, tB2, GetType(), Duration, maxStacks, BuffTag.None, false, false);
-                if (del != null)
+                Buff buff = Buff.AddBuff(tB2, tB2, GetType(), Duration, maxStacks, BuffTag.None, false, false);
+                if (buff != null)
                 {
                     // Each stack is a percentage of BaseDamage, so stacks add linearly rather than
                     // compounding on the boosted damage.
@@ -128,7 +128,7 @@ public class DamageHeatUp : BaseBonusModule
 
                     tB2.OnLevelUpEvent += upDamage;
 
-                    del.OnEnd += delegate
+                    buff.OnEnd += delegate
                     {
                         tB2.OnLevelUpEvent -= upDamage;
                         tB2.MyAttackers[0].Damage -= damageBonus;

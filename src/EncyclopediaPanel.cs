@@ -66,7 +66,7 @@ public class EncyclopediaPanel : MonoBehaviour {
 
     public bool isReadEncyclopedia(string key)
     {
-        bool b= false;
+        bool isRead= false;
         foreach(var i in listEncyclopediaData)
         {
             if (i.encyclopediaKey == key)
@@ -75,27 +75,27 @@ public class EncyclopediaPanel : MonoBehaviour {
                 // meaning read, so entry keys share the global PlayerPrefs namespace.
                 if (PlayerPrefs.GetInt(i.encyclopediaKey,0)==1)
                 {
-                    b = true;
+                    isRead = true;
                 }
                 break;
             }
         }
-        return b;
+        return isRead;
     }
 
     public bool haveNewEncyclopediaData()
     {
-        bool b = false;
+        bool hasNew = false;
         foreach (var i in listEncyclopediaData)
         {
             // Only unlocked entries count as new, using the same rule as Init.
             if (PlayerPrefs.GetInt(i.encyclopediaKey, 0) == 0 && i.level < MissionManager.Link.GetCountMissionComplite())
             {
-                b = true;
+                hasNew = true;
                 break;
             }
         }
-        return b;
+        return hasNew;
     }
 
     public encyclopediaData GetEData(string key)

@@ -25,8 +25,8 @@ public abstract class OnHitModule : ModulePrototype
     {
         Action<TowerBase, ITarget, float, float> res = null;
         List<System.Type> onHitEffectTypes = new List<System.Type>();
-        List<string> desc2;
-        List<MTrine<System.Type, System.Type, bool>> modRel2;
+        List<string> desc;
+        List<MTrine<System.Type, System.Type, bool>> modRelationships;
         foreach (ModulePrototype mode in modules)
         {
             if (mode is OnHitModule)
@@ -35,7 +35,7 @@ public abstract class OnHitModule : ModulePrototype
                 {
                     continue;
                 };
-                res += (mode as OnHitModule).CalculateEffects(modules, out desc2, out modRel2);
+                res += (mode as OnHitModule).CalculateEffects(modules, out desc, out modRelationships);
                 onHitEffectTypes.Add(mode.GetType());
             }
         }

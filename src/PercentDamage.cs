@@ -36,7 +36,7 @@ public class PercentDamage : OnHitModule
     Action<TowerBase, ITarget, float, float> EnAction;
     int duplicates;
     Action<TowerBase, ITarget, float, float> result;
-    List<MTrine<Type, Type, bool>> temp1 = new List<MTrine<Type, Type, bool>>();
+    List<MTrine<Type, Type, bool>> energyOnHitRelationships = new List<MTrine<Type, Type, bool>>();
     /// <summary>
     /// Builds the on-hit action and its description from the tower's module list. This module
     /// itself is skipped once by type, so a second PercentDamage on the tower is treated as a
@@ -55,7 +55,7 @@ public class PercentDamage : OnHitModule
         levelsToLevelUp = 0;
 
         modRelationships = new List<MTrine<Type, Type, bool>>();
-        temp1.Clear();
+        energyOnHitRelationships.Clear();
 
         actualPercent = BasePercent;
         FromMaxHp = false;
@@ -130,7 +130,7 @@ public class PercentDamage : OnHitModule
                 if (EnAction == null)
                 {
                     otherDesc.Append((otherDesc.Length != 0 ? "\n" : string.Empty) + "|PercentDamage|EnergyOnHit");
-                    EnAction = (mode as EnergyOnHit).CalculateEffects(modules, out List<string> strL1, out temp1);
+                    EnAction = (mode as EnergyOnHit).CalculateEffects(modules, out List<string> energyOnHitDesc, out energyOnHitRelationships);
                 }
             }
             #endregion

@@ -240,19 +240,19 @@ public abstract class AddAttacksModule : ModulePrototype
     internal static Action<TowerBase, ITarget, float, float, float> SumEffects(ModulePrototype[] modules, Action<TowerBase, ITarget, float, float> onHit, Action<TowerBase, ITarget, float> onHitBuff, Action<TowerBase, ITarget, float> onKill, Action<TowerBase, ITarget, float, float> aOEOnKill)
     {
         Action<TowerBase, ITarget, float, float, float> result = null;
-        List<Type> affecteMods = new List<Type>();
+        List<Type> affectedMods = new List<Type>();
         foreach (ModulePrototype mod in modules)
         {
             if (mod is AddAttacksModule)
             {
-                if (affecteMods.Contains(mod.GetType()))
+                if (affectedMods.Contains(mod.GetType()))
                 {
                     continue;
                 }
                 List<string> desc;
                 List<MTrine<Type, Type, bool>> modRelationships;
                 result += (mod as AddAttacksModule).CalculateEffects(modules, out desc, onHit, onHitBuff, onKill, aOEOnKill, out modRelationships);
-                affecteMods.Add(mod.GetType());
+                affectedMods.Add(mod.GetType());
             }
         }
         return result;

@@ -119,26 +119,26 @@ public class RangeHeatUp : BaseBonusModule
         {
             tB.OnAttackTower += delegate (TowerBase tB2, ITarget t2)
             {
-                Buff del = Buff.AddBuff(tB2, tB2, GetType(), Duration, maxStacks, BuffTag.None, false, false);
-                if (del != null)
+                Buff buff = Buff.AddBuff(tB2, tB2, GetType(), Duration, maxStacks, BuffTag.None, false, false);
+                if (buff != null)
                 {
                     // Based on the current, already boosted MaxRange, so each new stack is larger
                     // than the last: 10 range at 0.1 gives 1, then 1.1.
-                    var RangeBonus = tB2.MyAttackers[0].MaxRange * rangePercentBonusPerBuff;
-                    ((tB2.MyAttackers[0]) as ModuleAttacker).MaxRange += RangeBonus;
+                    var rangeBonus = tB2.MyAttackers[0].MaxRange * rangePercentBonusPerBuff;
+                    ((tB2.MyAttackers[0]) as ModuleAttacker).MaxRange += rangeBonus;
 
                     Action<TowerBase> upRange = delegate
                     {
-                        ((tB2.MyAttackers[0]) as ModuleAttacker).MaxRange += RangeBonus;
+                        ((tB2.MyAttackers[0]) as ModuleAttacker).MaxRange += rangeBonus;
                     };
 
                     tB2.OnLevelUpEvent += upRange;
 
                     // Subtracts the bonus once even if level-ups added it again while the stack
                     // was active.
-                    del.OnEnd += delegate
+                    buff.OnEnd += delegate
                     {
-                        ((tB2.MyAttackers[0]) as ModuleAttacker).MaxRange -= RangeBonus;
+                        ((tB2.MyAttackers[0]) as ModuleAttacker).MaxRange -= rangeBonus;
                         tB2.OnLevelUpEvent -= upRange;
                     };
                 }

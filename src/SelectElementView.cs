@@ -84,36 +84,36 @@ public class SelectElementView : PanelView
             }
         }
 
-        string temp = string.Empty;
+        string bonusText = string.Empty;
         if (element.DamageBonus != 0)
         {
             // Positive damage is shown green with a "+", negative is shown red and keeps its own
             // minus sign.
-            temp = " " + ScriptLocalization.Get("modules/DamageIncrease") + " " + (element.DamageBonus > 0 ? greenString + "+" : redString) + element.DamageBonus * 100 + "%" + finishString;
+            bonusText = " " + ScriptLocalization.Get("modules/DamageIncrease") + " " + (element.DamageBonus > 0 ? greenString + "+" : redString) + element.DamageBonus * 100 + "%" + finishString;
         }
 
         if (element.CostBonus != 0)
         {
             // Cost is the reverse of the other bonuses: a negative cost bonus is good and shows
             // green, a positive one shows red with "+".
-            temp +=  (temp == string.Empty ? " " : ", ") + ScriptLocalization.Get("element/element_cost") + " " + (element.CostBonus < 0 ? greenString : "[ff5555]+") + element.CostBonus * 100 + "%" + finishString;
+            bonusText +=  (bonusText == string.Empty ? " " : ", ") + ScriptLocalization.Get("element/element_cost") + " " + (element.CostBonus < 0 ? greenString : "[ff5555]+") + element.CostBonus * 100 + "%" + finishString;
         }
 
         if (element.RangeBonus != 0)
         {
-            temp += (temp == string.Empty ? " " : ", ") + ScriptLocalization.Get("modules/RangeIncrease") + " " + (element.RangeBonus > 0 ? greenString + "+" : redString) + element.RangeBonus * 100 + "%" + finishString;
+            bonusText += (bonusText == string.Empty ? " " : ", ") + ScriptLocalization.Get("modules/RangeIncrease") + " " + (element.RangeBonus > 0 ? greenString + "+" : redString) + element.RangeBonus * 100 + "%" + finishString;
         }
 
         if (element.AtkSpeedBonus != 0)
         {
-            temp += (temp == string.Empty ? " " : ", ") + ScriptLocalization.Get("modules/TowerAtkSpeedBonus") + " " + (element.AtkSpeedBonus > 0 ? greenString + "+" : redString) + element.AtkSpeedBonus * 100 + "%" + finishString;
+            bonusText += (bonusText == string.Empty ? " " : ", ") + ScriptLocalization.Get("modules/TowerAtkSpeedBonus") + " " + (element.AtkSpeedBonus > 0 ? greenString + "+" : redString) + element.AtkSpeedBonus * 100 + "%" + finishString;
         }
 
         // With no non-zero bonus the text falls back to the localized "nothing" string, so the
         // bonus label is never just the prefix.
-        if (temp == string.Empty)
+        if (bonusText == string.Empty)
         {
-            temp = " " + ScriptLocalization.Get("element/element_bonus_nothing");
+            bonusText = " " + ScriptLocalization.Get("element/element_bonus_nothing");
         }
 
         Debug.Log(element.DamageBonus + " " + element.CostBonus + " " + element.RangeBonus + " " + element.AtkSpeedBonus);
@@ -147,7 +147,7 @@ public class SelectElementView : PanelView
             // The localization key is built from the enum name, so renaming an ElementType member
             // needs a matching key.
             this.titleLabel.text = ScriptLocalization.Get("element/element_title_" + element.EType);
-            this.bonusLabel.text = ScriptLocalization.Get("element/element_bonus") + temp;
+            this.bonusLabel.text = ScriptLocalization.Get("element/element_bonus") + bonusText;
         }
 
         this.fireLabelCount.text = fireElementCount + "x";

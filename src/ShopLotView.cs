@@ -34,7 +34,7 @@ public class ShopLotView : MonoBehaviour
     private int gold;
     private int crystals;
 
-    private int[] tmp;
+    private int[] purchaseCounters;
 
     /// <summary>
     /// Indexed by goldKey; entries 2 and 3 are the same, so both keys show the big lot.
@@ -70,18 +70,18 @@ public class ShopLotView : MonoBehaviour
         {
             // Counter 0 scales gold and counter 1 is the crystal amount; a null result leaves the
             // lot unchanged.
-            tmp = IAP.Link.GetPurchaseCounters(IAPString);
+            purchaseCounters = IAP.Link.GetPurchaseCounters(IAPString);
 
             gold = 0;
             crystals = 0;
 
-            if (tmp != null)
+            if (purchaseCounters != null)
             {
                 // Gold scales with the last mission's reward, e.g. counter 3 with 40 gold last
                 // mission gives 120; with no reward yet each unit is 100.
-                gold = MissionManager.Link.GetGoldOnLastMissionComlite() > 0 ? tmp[0] * MissionManager.Link.GetGoldOnLastMissionComlite() : tmp[0] * 100;
+                gold = MissionManager.Link.GetGoldOnLastMissionComlite() > 0 ? purchaseCounters[0] * MissionManager.Link.GetGoldOnLastMissionComlite() : purchaseCounters[0] * 100;
 
-                crystals = tmp[1];
+                crystals = purchaseCounters[1];
 
                 goodSprite2.gameObject.SetActive(false);
                 quantity2.gameObject.SetActive(false);

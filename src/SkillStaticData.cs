@@ -66,15 +66,15 @@ public static class SkillStaticData
     public static float Duration(SkillType type)
     {
         var level = GetLevel(type);
-        var temp = ScriptableObjectDatabase.GetSkillByTypeS(type);
+        var skill = ScriptableObjectDatabase.GetSkillByTypeS(type);
 
-        if (temp.DataItems.Count == 0)
+        if (skill.DataItems.Count == 0)
         {
             return 0;
         }
 
         // Levels past the table reuse the last entry, e.g. level 5 with 3 items returns item 2.
-        return level >= temp.DataItems.Count ? temp.DataItems[temp.DataItems.Count - 1].Duration : temp.DataItems[level].Duration;
+        return level >= skill.DataItems.Count ? skill.DataItems[skill.DataItems.Count - 1].Duration : skill.DataItems[level].Duration;
     }
 
     public static float NextDuration(SkillType type)
@@ -82,27 +82,27 @@ public static class SkillStaticData
         // Preview of the next level, capped the same way, so at max level it equals the current
         // value.
         var level = GetLevel(type)+1;
-        var temp = ScriptableObjectDatabase.GetSkillByTypeS(type);
+        var skill = ScriptableObjectDatabase.GetSkillByTypeS(type);
 
-        if (temp.DataItems.Count == 0)
+        if (skill.DataItems.Count == 0)
         {
             return 0;
         }
 
-        return level >= temp.DataItems.Count ? temp.DataItems[temp.DataItems.Count - 1].Duration : temp.DataItems[level].Duration;
+        return level >= skill.DataItems.Count ? skill.DataItems[skill.DataItems.Count - 1].Duration : skill.DataItems[level].Duration;
     }
 
     public static float Factor(SkillType type)
     {
         var level = GetLevel(type);
-        var temp = ScriptableObjectDatabase.GetSkillByTypeS(type);
+        var skill = ScriptableObjectDatabase.GetSkillByTypeS(type);
 
-        if (temp.DataItems.Count == 0)
+        if (skill.DataItems.Count == 0)
         {
             return 0;
         }
 
-        return level >= temp.DataItems.Count ? temp.DataItems[temp.DataItems.Count - 1].Factor : temp.DataItems[level].Factor;
+        return level >= skill.DataItems.Count ? skill.DataItems[skill.DataItems.Count - 1].Factor : skill.DataItems[level].Factor;
     }
 
     public static int GetCost(SkillType type)
@@ -115,14 +115,14 @@ public static class SkillStaticData
             return 0;
         }
 
-        var temp = MyAssetStaticManager.Link.GetSkill(type);
+        var skill = MyAssetStaticManager.Link.GetSkill(type);
 
-        if (temp.DataItems.Count == 0)
+        if (skill.DataItems.Count == 0)
         {
             return 0;
         }
 
-        return level >= temp.DataItems.Count ? temp.DataItems[temp.DataItems.Count - 1].Cost : temp.DataItems[level].Cost;
+        return level >= skill.DataItems.Count ? skill.DataItems[skill.DataItems.Count - 1].Cost : skill.DataItems[level].Cost;
     }
 
     public static float NextFactor(SkillType type)
@@ -135,13 +135,13 @@ public static class SkillStaticData
             return minFactor;
         }
 
-        var temp = MyAssetStaticManager.Link.GetSkill(type);
+        var skill = MyAssetStaticManager.Link.GetSkill(type);
 
-        if (temp.DataItems.Count == 0)
+        if (skill.DataItems.Count == 0)
         {
             return 0;
         }
 
-        return level >= temp.DataItems.Count ? temp.DataItems[temp.DataItems.Count - 1].Factor : temp.DataItems[level].Factor;
+        return level >= skill.DataItems.Count ? skill.DataItems[skill.DataItems.Count - 1].Factor : skill.DataItems[level].Factor;
     }
 }

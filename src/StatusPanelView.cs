@@ -46,7 +46,7 @@ public class StatusPanelView : MonoBehaviour
     /// </summary>
     public static readonly Queue<IEnumerator> ExecuteOnMainThread = new Queue<IEnumerator>();
 
-    private int temp;
+    private int rewardGold;
 
     private string MainKeyReward = "YOUR_ADMOB_APP_ID";
     private string DopKeyReward = "YOUR_ADMOB_REWARDED_AD_UNIT_ID";  
@@ -107,7 +107,7 @@ public class StatusPanelView : MonoBehaviour
         vipMoneyLabel.text = vipMoney.ToString();
     }
 
-    private bool AddIsLoaded
+    private bool AdIsLoaded
     {
         get
         {
@@ -117,7 +117,7 @@ public class StatusPanelView : MonoBehaviour
 
     private void Update()
     {
-        if (AdButton.activeInHierarchy && !AddIsLoaded)
+        if (AdButton.activeInHierarchy && !AdIsLoaded)
         {
             AdButton.SetActive(false);
         }
@@ -134,12 +134,12 @@ public class StatusPanelView : MonoBehaviour
 
         // The button shows only with an ad loaded, the delay passed and more than one mission
         // complete; the reward is fixed when shown.
-        if (AddIsLoaded && timeComlite && !AdButton.activeInHierarchy && MissionManager.Link.GetCountMissionComplite() > 1)
+        if (AdIsLoaded && timeComlite && !AdButton.activeInHierarchy && MissionManager.Link.GetCountMissionComplite() > 1)
         {
             timeComlite = false;
             // Reward is 1.5 times the last mission's gold, e.g. 40 gold gives 60.
-            temp = (int)(rewardFactor * MissionManager.Link.GetGoldOnLastMissionComlite());
-            countReward.text = "+" + temp;
+            rewardGold = (int)(rewardFactor * MissionManager.Link.GetGoldOnLastMissionComlite());
+            countReward.text = "+" + rewardGold;
             // Cleared before adding, so repeated showings do not stack click handlers.
             AdButton.GetComponent<SimpleButton>().onClick.Clear();
             AdButton.GetComponent<SimpleButton>().onClick.Add(new EventDelegate(ShowAdmob));
@@ -147,7 +147,7 @@ public class StatusPanelView : MonoBehaviour
         }
         else if (AdButton.activeInHierarchy)
         {
-            if (!AddIsLoaded || !timeComlite || MissionManager.Link.GetCountMissionComplite() <= 1)
+            if (!AdIsLoaded || !timeComlite || MissionManager.Link.GetCountMissionComplite() <= 1)
             {
                 AdButton.SetActive(false);
             }
@@ -251,7 +251,7 @@ public class StatusPanelView : MonoBehaviour
     {
         lock (ExecuteOnMainThread)
         {
-            ExecuteOnMainThread.Enqueue(enumer());
+            ExecuteOnMainThread.Enqueue(RewardEnumerator());
         }
     }
 
@@ -259,12 +259,12 @@ public class StatusPanelView : MonoBehaviour
     /// isloading is cleared only after a reward and the next ad is requested, so it cannot show
     /// until OnAdLoaded fires again.
     /// </summary>
-    private IEnumerator enumer()
+    private IEnumerator RewardEnumerator()
     {
         yield return new WaitForSeconds(0.5f);
         isloading = false;
         LoadReward();
-        // Adds the amount stored in temp when the button was shown.
-        Messenger<int, ResourceOrigin>.Broadcast("add_gold_event", temp, ResourceOrigin.Advertised, MessengerMode.DONT_REQUIRE_LISTENER);
+        // Adds the amount stored in rewardGold when the button was shown.
+        Messenger<int, ResourceOrigin>.Broadcast("add_gold_event", rewardGold, ResourceOrigin.Advertised, MessengerMode.DONT_REQUIRE_LISTENER);
     }
 }

@@ -65,11 +65,11 @@ public class TouchCamera : MonoBehaviour
 		// not the camera centre, stops at the bounds.
 		if (camera1.orthographic)
 		{
-			Vector3 vector = camera1.ScreenToWorldPoint(Vector3.zero);
-			Vector3 vector2 = camera1.ScreenToWorldPoint(Vector3.right);
+			Vector3 screenOrigin = camera1.ScreenToWorldPoint(Vector3.zero);
+			Vector3 onePixelRight = camera1.ScreenToWorldPoint(Vector3.right);
 			// World width of one screen pixel; on a 1000 px wide screen where that is 0.02, half
 			// the view is 10 units, so aLeftPoint becomes LeftPoint + 10.
-			pixelToWorld = Vector3.Distance(vector, vector2);
+			pixelToWorld = Vector3.Distance(screenOrigin, onePixelRight);
 			aLeftPoint = LeftPoint + camera1.pixelWidth / 2 * pixelToWorld;
 			aRightPoint = RightPoint - camera1.pixelWidth / 2 * pixelToWorld;
 			aTopPoint = TopPoint - camera1.pixelHeight / 2 * pixelToWorld;
@@ -80,18 +80,18 @@ public class TouchCamera : MonoBehaviour
 			// For a perspective camera the four screen corners are cast onto the ground and the
 			// camera limits are offset by how far the view footprint reaches beyond the camera
 			// position.
-			Vector3 hitPoint = GetHitPoint(new Vector3(0f, 0f));
-			Vector3 hitPoint2 = GetHitPoint(new Vector3(camera1.pixelWidth, 0f));
-			Vector3 hitPoint3 = GetHitPoint(new Vector3(0f, camera1.pixelHeight));
-			Vector3 hitPoint4 = GetHitPoint(new Vector3(camera1.pixelWidth, camera1.pixelHeight));
-			float num = Mathf.Min(hitPoint.x, hitPoint2.x, hitPoint3.x, hitPoint4.x);
-			float num2 = Mathf.Max(hitPoint.x, hitPoint2.x, hitPoint3.x, hitPoint4.x);
-			float num3 = Mathf.Min(hitPoint.z, hitPoint2.z, hitPoint3.z, hitPoint4.z);
-			float num4 = Mathf.Max(hitPoint.z, hitPoint2.z, hitPoint3.z, hitPoint4.z);
-			aTopPoint = TopPoint + camera1.transform.position.z - num4;
-			aBotPoint = BotPoint + camera1.transform.position.z - num3;
-			aLeftPoint = LeftPoint + camera1.transform.position.x - num;
-			aRightPoint = RightPoint + camera1.transform.position.x - num2;
+			Vector3 bottomLeftHit = GetHitPoint(new Vector3(0f, 0f));
+			Vector3 bottomRightHit = GetHitPoint(new Vector3(camera1.pixelWidth, 0f));
+			Vector3 topLeftHit = GetHitPoint(new Vector3(0f, camera1.pixelHeight));
+			Vector3 topRightHit = GetHitPoint(new Vector3(camera1.pixelWidth, camera1.pixelHeight));
+			float minX = Mathf.Min(bottomLeftHit.x, bottomRightHit.x, topLeftHit.x, topRightHit.x);
+			float maxX = Mathf.Max(bottomLeftHit.x, bottomRightHit.x, topLeftHit.x, topRightHit.x);
+			float minZ = Mathf.Min(bottomLeftHit.z, bottomRightHit.z, topLeftHit.z, topRightHit.z);
+			float maxZ = Mathf.Max(bottomLeftHit.z, bottomRightHit.z, topLeftHit.z, topRightHit.z);
+			aTopPoint = TopPoint + camera1.transform.position.z - maxZ;
+			aBotPoint = BotPoint + camera1.transform.position.z - minZ;
+			aLeftPoint = LeftPoint + camera1.transform.position.x - minX;
+			aRightPoint = RightPoint + camera1.transform.position.x - maxX;
 		}
 	}
 
