@@ -52,7 +52,7 @@ public class AttackSpeedUp : StaticBonusModule
       {
         // The bonus is indexed by level - 1, so a module's level must be at least 1 and no greater
         // than the array length.
-        attackSpeedIncreaseDesc.Append((":") + AttackSpeedHeatUpBonus[mode.level - 1] + "|" + modules[i].GetType());
+        attackSpeedIncreaseDesc.Append(":" + AttackSpeedHeatUpBonus[mode.level - 1] + "|" + modules[i].GetType());
         actualAtkSpeedIncrease += AttackSpeedHeatUpBonus[mode.level - 1];
         modRelationships.Add(new MTrine<Type, Type, bool>(mode.GetType(), typeof(AttackSpeedHeatUp), true));
       }

@@ -147,7 +147,7 @@ public class Charge : BaseBonusModule
                         count--;
                         // Charge display in percent: with MaxStacks 5 and 3 stacks left it shows
                         // 100 - 60 = 40.
-                        EffectsVisualManager.Link.SetChargeValue(tB, 100 - 100 * (((float)count) / (float)MaxStacks));
+                        EffectsVisualManager.Link.SetChargeValue(tB, 100 - 100 * ((float)count / MaxStacks));
                         stopTime = Time.time + delay;
                     }
                 };

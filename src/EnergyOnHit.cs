@@ -62,20 +62,20 @@ public class EnergyOnHit : OnHitModule
             if (mode is EnergyOnKill)
             {
                 energyIncreaseDesc.Append(SEP + EnergyOnKillBonus[mode.level - 1] + MOD + modules[i].GetType());
-                actualEnergyIncrease += (EnergyOnKillBonus[mode.level - 1]);
+                actualEnergyIncrease += EnergyOnKillBonus[mode.level - 1];
                 modRelationships.Add(new MTrine<System.Type, System.Type, bool>(this.GetType(), typeof(EnergyOnKill), true));
             }
             if (mode is Overkill)
             {
                 energyIncreaseDesc.Append(SEP + EnergyOnKillBonus[mode.level - 1] + MOD + modules[i].GetType());
-                actualEnergyIncrease += (EnergyOnKillBonus[mode.level - 1]);
+                actualEnergyIncrease += EnergyOnKillBonus[mode.level - 1];
                 modRelationships.Add(new MTrine<System.Type, System.Type, bool>(this.GetType(), typeof(Overkill), true));
             }  
 			// Further copies of this module add only SelfStackPercent of their EnergyIncrease.
 			if (mode is EnergyOnHit)
 			{
 				energyIncreaseDesc.Append(SEP + (mode as EnergyOnHit).EnergyIncrease * SelfStackPercent + MOD + modules[i].GetType());
-				actualEnergyIncrease += ((mode as EnergyOnHit).EnergyIncrease * SelfStackPercent);
+				actualEnergyIncrease += (mode as EnergyOnHit).EnergyIncrease * SelfStackPercent;
 				modRelationships.Add(new MTrine<System.Type, System.Type, bool>(this.GetType(), typeof(EnergyOnHit), false));
 			}
             LevelUp.MakeDescStringForMe(mode, ref levelsToLevelUp, ref levelUpDesc);

@@ -92,12 +92,11 @@ public class Prototype : MonoBehaviour
             MyModes = new ModulePrototype[MAX_MODES];
             for (int i = 0; i < value.MyModes.Length; i++)
             {
-                string[] temp = new string[0];
                 // A non-empty entry needs a sprite name, then "_", then an integer level after it,
-                // or temp[1] or Convert.ToInt32 throws; the split is done before the empty check
+                // or parts[1] or Convert.ToInt32 throws; the split is done before the empty check
                 // and gives an empty array for string.Empty.
-                temp = value.MyModes[i].Split(new string[] { "_" }, StringSplitOptions.RemoveEmptyEntries);
-                MyModes[i] = value.MyModes[i] == string.Empty ? null : ScriptableObjectDatabase.GetModuleS(temp[0], Convert.ToInt32(temp[1]));
+                string[] parts = value.MyModes[i].Split(new string[] { "_" }, StringSplitOptions.RemoveEmptyEntries);
+                MyModes[i] = value.MyModes[i] == string.Empty ? null : ScriptableObjectDatabase.GetModuleS(parts[0], Convert.ToInt32(parts[1]));
             }
             StartDamage = value.StartDamage;
             StartRange = value.StartRange;

@@ -125,11 +125,11 @@ public class RangeHeatUp : BaseBonusModule
                     // Based on the current, already boosted MaxRange, so each new stack is larger
                     // than the last: 10 range at 0.1 gives 1, then 1.1.
                     var rangeBonus = tB2.MyAttackers[0].MaxRange * rangePercentBonusPerBuff;
-                    ((tB2.MyAttackers[0]) as ModuleAttacker).MaxRange += rangeBonus;
+                    tB2.MyAttackers[0].MaxRange += rangeBonus;
 
                     Action<TowerBase> upRange = delegate
                     {
-                        ((tB2.MyAttackers[0]) as ModuleAttacker).MaxRange += rangeBonus;
+                        tB2.MyAttackers[0].MaxRange += rangeBonus;
                     };
 
                     tB2.OnLevelUpEvent += upRange;
@@ -138,7 +138,7 @@ public class RangeHeatUp : BaseBonusModule
                     // was active.
                     buff.OnEnd += delegate
                     {
-                        ((tB2.MyAttackers[0]) as ModuleAttacker).MaxRange -= rangeBonus;
+                        tB2.MyAttackers[0].MaxRange -= rangeBonus;
                         tB2.OnLevelUpEvent -= upRange;
                     };
                 }

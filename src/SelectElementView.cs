@@ -96,7 +96,7 @@ public class SelectElementView : PanelView
         {
             // Cost is the reverse of the other bonuses: a negative cost bonus is good and shows
             // green, a positive one shows red with "+".
-            bonusText +=  (bonusText == string.Empty ? " " : ", ") + ScriptLocalization.Get("element/element_cost") + " " + (element.CostBonus < 0 ? greenString : "[ff5555]+") + element.CostBonus * 100 + "%" + finishString;
+            bonusText +=  (bonusText == string.Empty ? " " : ", ") + ScriptLocalization.Get("element/element_cost") + " " + (element.CostBonus < 0 ? greenString : redString + "+") + element.CostBonus * 100 + "%" + finishString;
         }
 
         if (element.RangeBonus != 0)

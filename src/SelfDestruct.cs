@@ -96,9 +96,9 @@ public class SelfDestruct : BaseBonusModule
                     // many entries as the highest level, with level 1 at index 0.
                     ActualEnergyOnKillBonus += EnergyOnKillBonus[mode.level - 1];
                     energyOnKillDesc += string.IsNullOrEmpty(energyOnKillDesc) ?
-                        "EnergyOnKillBonus:" + EnergyOnKillBonus[(mode as EnergyOnKill).level - 1] + "|" + "EnergyOnKill"
+                        "EnergyOnKillBonus:" + EnergyOnKillBonus[mode.level - 1] + "|" + "EnergyOnKill"
                         :
-                        ":" + EnergyOnKillBonus[(mode as EnergyOnKill).level - 1] + "|" + "EnergyOnKill";
+                        ":" + EnergyOnKillBonus[mode.level - 1] + "|" + "EnergyOnKill";
                 }
                 if (mode is LivesUpOnKill)
                 {
@@ -158,7 +158,6 @@ public class SelfDestruct : BaseBonusModule
                             mBuff.OnEnd += () =>
                             {
                                 tB.OnLevelUpEvent -= onLevelUp;
-                                FSMAI fsm = tB.MyAI as FSMAI;
                                 tB.MyAI.SetTurnedOn(true);
                             };
                         }

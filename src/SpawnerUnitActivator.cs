@@ -33,7 +33,7 @@ public class SpawnerUnitActivator : MonoBehaviour
                     // it holds; any other crossing makes the unit attackable.
                     if (isExit && unitBase.IsExitMove)
                     {
-                        AddShield (control as UnitBase);
+                        AddShield(unitBase);
                     }
                     else
                     {

@@ -74,7 +74,7 @@ public class StatusPanelView : MonoBehaviour
 
         DescriptionObject.SetActive(false);
 
-        AdButton.gameObject.SetActive(false);
+        AdButton.SetActive(false);
 
         // One launch in three, on average, uses the second id pair.
         if (UnityEngine.Random.Range(0, 3) == 0)
