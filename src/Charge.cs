@@ -21,7 +21,7 @@ public class Charge : BaseBonusModule
 
     bool skipedMyself;
 
-    string durationDesc = string.Empty;
+    string maxStacksDesc = string.Empty;
     string maxDamageDesc = string.Empty;
     string otherDesc = string.Empty;
     string levelUpDesc = string.Empty;
@@ -43,7 +43,7 @@ public class Charge : BaseBonusModule
         desc.Add("Charge\n");
         desc[0] += GetBasicStatsString(modules);
 
-        durationDesc = "MaxStacks:" + MaxStacks;
+        maxStacksDesc = "MaxStacks:" + MaxStacks;
         maxDamageDesc = "MaxDamage:" + MaxDamage;
 
         actualMaxDamage = MaxDamage;
@@ -112,7 +112,7 @@ public class Charge : BaseBonusModule
         }
 
         desc[0] +=
-            durationDesc + "\n" +
+            maxStacksDesc + "\n" +
             maxDamageDesc + "\n" +
             levelUpDesc + "\n" +
             otherDesc + "\n" +

@@ -48,8 +48,8 @@ public class StatusPanelView : MonoBehaviour
 
     private int rewardGold;
 
-    private string MainKeyReward = "YOUR_ADMOB_APP_ID";
-    private string DopKeyReward = "YOUR_ADMOB_REWARDED_AD_UNIT_ID";  
+    private string adMobAppId = "YOUR_ADMOB_APP_ID";
+    private string rewardedAdUnitId = "YOUR_ADMOB_REWARDED_AD_UNIT_ID";  
 
     [SerializeField]
     private GameObject DescriptionObject;
@@ -79,11 +79,11 @@ public class StatusPanelView : MonoBehaviour
         // One launch in three, on average, uses the second id pair.
         if (UnityEngine.Random.Range(0, 3) == 0)
         {
-            MainKeyReward = "YOUR_SECOND_ADMOB_APP_ID";
-            DopKeyReward = "YOUR_SECOND_ADMOB_REWARDED_AD_UNIT_ID";
+            adMobAppId = "YOUR_SECOND_ADMOB_APP_ID";
+            rewardedAdUnitId = "YOUR_SECOND_ADMOB_REWARDED_AD_UNIT_ID";
         }
 
-        MobileAds.Initialize(MainKeyReward);
+        MobileAds.Initialize(adMobAppId);
 
         rewardBasedVideoAd = RewardBasedVideoAd.Instance;
         rewardBasedVideoAd.OnAdLoaded += OnAdLoaded;
@@ -94,7 +94,7 @@ public class StatusPanelView : MonoBehaviour
 
     private void LoadReward()
     {
-        rewardBasedVideoAd.LoadAd(new AdRequest.Builder().Build(),DopKeyReward);
+        rewardBasedVideoAd.LoadAd(new AdRequest.Builder().Build(),rewardedAdUnitId);
     }
 
     private void UpdateGold(int gold)

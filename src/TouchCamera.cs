@@ -42,7 +42,7 @@ public class TouchCamera : MonoBehaviour
 
 	private RaycastHit hit;
 
-	private Vector3 deltaTmp;
+	private Vector3 pointerHitPoint;
 
 	/// <summary>
 	/// Holds the layer index 30; GetHitPoint turns it into the mask 1 &lt;&lt; 30, so only
@@ -132,24 +132,24 @@ public class TouchCamera : MonoBehaviour
 			OnDragStart();
 			return;
 		}
-		deltaTmp = Vector3.zero;
+		pointerHitPoint = Vector3.zero;
 		if (Input.GetMouseButton(0))
 		{
-			deltaTmp = GetHitPoint(Input.mousePosition);
+			pointerHitPoint = GetHitPoint(Input.mousePosition);
 		}
 		if (Input.touches.Length > 0)
 		{
-			deltaTmp = GetHitPoint(Input.GetTouch(0).position);
+			pointerHitPoint = GetHitPoint(Input.GetTouch(0).position);
 		}
 		// A ray that hits nothing returns the zero point, so pointer contact outside the ground
 		// layer ends the drag like a release.
-		if (deltaTmp == Vector3.zero && lastPosition != Vector3.zero)
+		if (pointerHitPoint == Vector3.zero && lastPosition != Vector3.zero)
 		{
 			OnDragEnd();
 		}
 		else
 		{
-			OnDrag(new Vector3(deltaTmp.x, deltaTmp.y));
+			OnDrag(new Vector3(pointerHitPoint.x, pointerHitPoint.y));
 		}
 	}
 
