@@ -33,7 +33,7 @@ public abstract class OnHitBuffModule : ModulePrototype
             if (mode is OnHitBuffModule)
             {
                 if (skipList.Contains(mode.GetType())) continue;
-                result += (mode as OnHitBuffModule).CalculateEffects(modules, out List<string> str, out List<MTrine<Type, Type, bool>> modR);
+                result += (mode as OnHitBuffModule).CalculateEffects(modules, out List<string> desc, out List<MTrine<Type, Type, bool>> modRelationships);
                 skipList.Add(mode.GetType());
             }
         }
