@@ -108,13 +108,32 @@ public class LevelTests
         EngineHost.Step();
         Assert.True(unit.HaveSoul);
         EngineHost.Step();
-        // While carried its box is off, so the watcher sees the units leave; one coming back is ignored.
-        Assert.Empty(soul.GetComponent<Watcher>().units);
+        // While carried its box is off: no exits come, so the watcher keeps the units, and with the
+        // box on again they enter again; one coming back is ignored.
+        Assert.Equal(3, soul.GetComponent<Watcher>().units.Count);
         soul.GetComponent<BoxCollider>().enabled = true;
         var other = Unit(0);
         EngineHost.Step();
-        Assert.Equal(4, soul.GetComponent<Watcher>().units.Count);
+        Assert.Equal(7, soul.GetComponent<Watcher>().units.Count);
         Assert.False(other.HaveSoul);
+    }
+
+    [Fact]
+    public void SoulExplodesWhileAUnitWithoutATargetStaysInItsBox()
+    {
+        EngineHost.Reset();
+        int died = 0;
+        Action onDie = () => died++;
+        Messenger.AddListener("soul_die", onDie);
+        var soul = Soul();
+        Unit(0).MyObjectType = ObjectType.TOWER;
+        Unit(0, false);
+        EngineHost.Step();
+        Assert.True(soul.Portal.activeSelf);
+        EngineHost.Run(1.5f);
+        Messenger.RemoveListener("soul_die", onDie);
+        Assert.Equal(1, died);
+        Assert.True(soul == null);
     }
 
     [Fact]

@@ -6,8 +6,9 @@
 // A collider takes part while it is enabled and its object active in the hierarchy. Raycasts do
 // not hit a shape the ray starts inside (as Unity). Each frame (EngineHost.Step) overlapping pairs
 // where at least one is a trigger get OnTriggerEnter / OnTriggerExit(Collider other) on every
-// MonoBehaviour of each side's object (disabled ones too, as Unity); exit also when one side is
-// disabled, deactivated or destroyed. Unity's Rigidbody requirement is not modelled.
+// MonoBehaviour of each side's object (disabled ones too, as Unity). As in Unity, a pair one of
+// whose colliders is disabled, deactivated or destroyed gets no OnTriggerExit: it is dropped, and
+// enters again once both are live. Unity's Rigidbody requirement is not modelled.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -245,7 +246,7 @@ namespace UnityEngine
             }
             foreach (var pair in touching)
             {
-                if (!now.Contains(pair))
+                if (!now.Contains(pair) && pair.Item1.Live && pair.Item2.Live)
                 {
                     Send(pair.Item1, "OnTriggerExit", pair.Item2);
                     Send(pair.Item2, "OnTriggerExit", pair.Item1);
